@@ -242,7 +242,7 @@ namespace NordeRex.CommonBLL
 
             // Reads the clock back after writing: if the new local time took effect, the gap is
             // well under 3 seconds, otherwise it stays near the old offset and false is returned.
-            double totalsecs = (DateTime.Now - curtime).TotalSeconds;
+            double totalsecs = Math.Abs((DateTime.Now - curtime).TotalSeconds);
             if (totalsecs < 3)
             {
                 return true;
