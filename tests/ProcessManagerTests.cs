@@ -15,26 +15,27 @@ namespace Lorledor.Tests
         {
             // Mono names a script's process after its interpreter, so the script hands its process
             // on to a copy of sleep that bears the script's name.
-            string dir = Path.Combine(Path.GetTempPath(), "nrx-" + Guid.NewGuid().ToString("N"));
-            string script = Path.Combine(dir, "nrxwait");
+            string name = "nrx" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string dir = Path.Combine(Path.GetTempPath(), name);
+            string script = Path.Combine(dir, name);
             Directory.CreateDirectory(Path.Combine(dir, "bin"));
-            File.Copy("/bin/sleep", Path.Combine(dir, "bin", "nrxwait"));
-            File.WriteAllText(script, "#!/bin/sh\nexec " + Path.Combine(dir, "bin", "nrxwait") + " 60\n");
+            File.Copy("/bin/sleep", Path.Combine(dir, "bin", name));
+            File.WriteAllText(script, "#!/bin/sh\nexec " + Path.Combine(dir, "bin", name) + " 60\n");
             Process.Start("chmod", "+x " + script).WaitForExit();
 
             Assert.False(ProcessManager.StartApplication(script + ".missing", false));
-            Assert.Equal(0, ProcessManager.GetRunningAppCount("nrxwait"));
+            Assert.Equal(0, ProcessManager.GetRunningAppCount(name));
             Assert.True(ProcessManager.StartApplication(script, true));
             Assert.True(ProcessManager.CheckAppInRunning(script));
             Assert.True(ProcessManager.StartApplication(script, true));
-            Assert.Equal(1, ProcessManager.GetRunningAppCount("nrxwait"));
+            Assert.Equal(1, ProcessManager.GetRunningAppCount(name));
             Assert.True(ProcessManager.StartApplication(script, false));
-            Assert.Equal(2, ProcessManager.GetRunningAppCount("nrxwait"));
+            Assert.Equal(2, ProcessManager.GetRunningAppCount(name));
             Assert.False(ProcessManager.CheckCurrentAppInRunning());
 
             ProcessManager.KillApplication(script);
             Thread.Sleep(300);
-            Assert.Equal(0, ProcessManager.GetRunningAppCount("nrxwait"));
+            Assert.Equal(0, ProcessManager.GetRunningAppCount(name));
             Directory.Delete(dir, true);
         }
 

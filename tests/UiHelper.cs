@@ -14,6 +14,18 @@ namespace Lorledor.Tests
             return (T)parent.Controls.Find(name, true).Single();
         }
 
+        // Runs step from the message loop once it runs again, e.g. inside a modal dialog.
+        public static void Later(Action step)
+        {
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                timer.Dispose();
+                step();
+            };
+            timer.Start();
+        }
+
         // Runs action on this thread; each message box it opens is recorded and answered.
         public static List<string> CatchBoxes(Action action, DialogResult answer = DialogResult.OK)
         {

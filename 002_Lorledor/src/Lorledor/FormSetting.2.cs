@@ -8,6 +8,7 @@ using System.Runtime.Remoting.Messaging;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
+using Lorledor;
 
 namespace lorledor
 {
