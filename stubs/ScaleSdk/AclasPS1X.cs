@@ -31,7 +31,8 @@ namespace AclasPs1x_CSharp
 
         public static string GetWeight()
         {
-            return port.ReadExisting();
+            // Mono's ReadExisting waits for a byte when none has come, so nothing sent reads as "".
+            return port.BytesToRead > 0 ? port.ReadExisting() : "";
         }
 
         public static void closeport()
