@@ -9,7 +9,8 @@ using System.Xml.Linq;
 namespace Lorledor.Tests
 {
     // The program's settings folder, moved to a temporary home before any form reads its path, and
-    // the comfig.xml files that the tests write and read there.
+    // the comfig.xml files that the tests write and read there. The home is also the current
+    // folder, where the other-version screen keeps its own comfig.xml.
     public static class LorledorHome
     {
         public static readonly string Dir = Path.Combine(Path.GetTempPath(), "lorledor-home-" + Guid.NewGuid().ToString("N"));
@@ -22,6 +23,7 @@ namespace Lorledor.Tests
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Dir);
             Directory.CreateDirectory(Path.GetDirectoryName(Config));
+            Environment.CurrentDirectory = Dir;
         }
 
         // Writes comfig.xml with the given Name=value settings.

@@ -185,42 +185,33 @@ namespace Lorledor.Tests
         [Fact]
         public void OtherVersionScreenLoadsAndSavesItsOwnFile()
         {
-            string dir = Path.Combine(LorledorHome.Dir, "other");
-            Directory.CreateDirectory(dir);
-            string previous = Environment.CurrentDirectory;
-            Environment.CurrentDirectory = dir;
-            try
-            {
-                FormMain main = new FormMain();
-                lorledor.FormSetting settings = new lorledor.FormSetting(main);
-                CatchBoxes(() => settings.Show());
-                Assert.Equal(new[] { "COM3", "9600", "http://cashier.example/admin/cashier", "COM2", "2400" },
-                    new[] { "t_port", "t_rate", "t_url", "cst_port", "cst_rate" }.Select(n => Find<Control>(settings, n).Text));
-                Assert.False(Find<GroupBox>(settings, "cstSettingBox").Visible);
-                Assert.Equal(232, settings.Height);
+            string config = Path.Combine(LorledorHome.Dir, "comfig.xml");
+            File.Delete(config);
+            FormMain main = new FormMain();
+            lorledor.FormSetting settings = new lorledor.FormSetting(main);
+            CatchBoxes(() => settings.Show());
+            Assert.Equal(new[] { "COM3", "9600", "http://cashier.example/admin/cashier", "COM2", "2400" },
+                new[] { "t_port", "t_rate", "t_url", "cst_port", "cst_rate" }.Select(n => Find<Control>(settings, n).Text));
+            Assert.False(Find<GroupBox>(settings, "cstSettingBox").Visible);
+            Assert.Equal(232, settings.Height);
 
-                Find<CheckBox>(settings, "Cst_LED_Screen").Checked = true;
-                Assert.Equal(338, settings.Height);
-                Find<ComboBox>(settings, "cst_port").Text = "com3";
-                Assert.Equal(new[] { "称重串口号与客显串口号不能设置成一样,请重新设置" }, CatchBoxes(() => Find<Button>(settings, "btnSave").PerformClick()));
-                Assert.False(File.Exists(Path.Combine(dir, "comfig.xml")));
-                Find<ComboBox>(settings, "cst_port").Text = "/dev/ttyS_b";
-                Find<ComboBox>(settings, "t_rate").Text = "19200";
-                Find<Button>(settings, "btnSave").PerformClick();
-                Assert.True(settings.IsDisposed);
+            Find<CheckBox>(settings, "Cst_LED_Screen").Checked = true;
+            Assert.Equal(338, settings.Height);
+            Find<ComboBox>(settings, "cst_port").Text = "com3";
+            Assert.Equal(new[] { "称重串口号与客显串口号不能设置成一样,请重新设置" }, CatchBoxes(() => Find<Button>(settings, "btnSave").PerformClick()));
+            Assert.False(File.Exists(config));
+            Find<ComboBox>(settings, "cst_port").Text = "/dev/ttyS_b";
+            Find<ComboBox>(settings, "t_rate").Text = "19200";
+            Find<Button>(settings, "btnSave").PerformClick();
+            Assert.True(settings.IsDisposed);
 
-                settings = new lorledor.FormSetting(main);
-                CatchBoxes(() => settings.Show());
-                Assert.Equal(new[] { "COM3", "19200", "http://cashier.example/admin/cashier", "/dev/ttyS_b", "2400" },
-                    new[] { "t_port", "t_rate", "t_url", "cst_port", "cst_rate" }.Select(n => Find<Control>(settings, n).Text));
-                Assert.True(Find<GroupBox>(settings, "cstSettingBox").Visible);
-                settings.Close();
-                main.Close();
-            }
-            finally
-            {
-                Environment.CurrentDirectory = previous;
-            }
+            settings = new lorledor.FormSetting(main);
+            CatchBoxes(() => settings.Show());
+            Assert.Equal(new[] { "COM3", "19200", "http://cashier.example/admin/cashier", "/dev/ttyS_b", "2400" },
+                new[] { "t_port", "t_rate", "t_url", "cst_port", "cst_rate" }.Select(n => Find<Control>(settings, n).Text));
+            Assert.True(Find<GroupBox>(settings, "cstSettingBox").Visible);
+            settings.Close();
+            main.Close();
         }
     }
 }

@@ -11,12 +11,12 @@ namespace Lorledor.Tests
     // plays the device at the other end.
     public sealed class PtyPair : IDisposable
     {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "pty-" + Guid.NewGuid().ToString("N"));
         private readonly Process socat;
         private readonly SerialPort device;
 
         public PtyPair()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "pty-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             Port = Path.Combine(dir, "port");
             ProcessStartInfo start = new ProcessStartInfo("sh", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "pty-pair.sh") + " " + Port + " " + Path.Combine(dir, "device"))
@@ -59,6 +59,7 @@ namespace Lorledor.Tests
             device.Close();
             Process.Start("kill", socat.Id.ToString()).WaitForExit();
             socat.WaitForExit();
+            Directory.Delete(dir, true);
         }
     }
 }
