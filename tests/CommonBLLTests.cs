@@ -85,6 +85,14 @@ namespace Lorledor.Tests
             Assert.True(ConfigProcessor.ReadMultilineContent(ini, "Shop", "Notes", ref text, false));
             Assert.Equal("", text);
             Assert.False(ConfigProcessor.ReadMultilineContent(Path.Combine(dir, "none.ini"), "Shop", "Notes", ref text));
+
+            // Each section keeps its own block, and an empty one does not reach into the next.
+            Assert.True(ConfigProcessor.WriteMultilineContent(ini, "Other", "Notes", "b"));
+            Assert.True(ConfigProcessor.ReadMultilineContent(ini, "Other", "Notes", ref text));
+            Assert.Equal("b", text);
+            Assert.True(ConfigProcessor.WriteMultilineContent(ini, "Shop", "Notes", ""));
+            Assert.False(ConfigProcessor.ReadMultilineContent(ini, "Shop", "Notes", ref text, false));
+            Assert.Equal("b", text);
         }
     }
 }
@@ -105,15 +113,15 @@ namespace Lorledor.Tests
             MessageProcessor.UseCustomizedForm = true;
             try
             {
-                // The flag is on but no handler is registered: no box, and the answer is "no".
+                // The flag is on but no handler is registered: no question box, and the answer is
+                // "no"; information and errors still reach the standard box.
                 List<string> boxes = UiHelper.CatchBoxes(() =>
                 {
                     Assert.False(MessageProcessor.AskForAffirm(null, "sure?", "ask"));
                     MessageProcessor.Information(null, "info", "i");
+                    MessageProcessor.Error(null, "bad", "e");
                 });
-                Assert.Empty(boxes);
-                // Errors still reach the standard box.
-                Assert.Equal(new[] { "bad" }, UiHelper.CatchBoxes(() => MessageProcessor.Error(null, "bad", "e")));
+                Assert.Equal(new[] { "info", "bad" }, boxes);
 
                 MessageProcessor.DisplayMessageEvent += handler;
                 Assert.True(MessageProcessor.AskForAffirm(null, "sure?", "ask"));

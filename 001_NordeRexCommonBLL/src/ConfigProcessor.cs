@@ -152,9 +152,9 @@ namespace NordeRex.CommonBLL
             if (nodehead_start_index < 0)
                 return false;
 
-            // The +1 skips one extra character after the opening tag, so a closing tag placed
-            // immediately after it is not found here.
-            int data_end_index = fileStrdata.IndexOf(nodetailFormated, nodehead_start_index + nodeheadFormated.Length + 1);
+            // The closing tag is looked for right after the opening one, so an empty block ends
+            // at its own closing tag.
+            int data_end_index = fileStrdata.IndexOf(nodetailFormated, nodehead_start_index + nodeheadFormated.Length);
             if (data_end_index < 0)
                 return false;
 
@@ -187,8 +187,8 @@ namespace NordeRex.CommonBLL
         }
 
         /// <summary>
-        /// Tags are looked up across the whole file, not just within section; the section is used
-        /// only when inserting a new block.
+        /// Tags are looked up after the section header, as ReadMultilineContent does; a missing
+        /// section returns false.
         /// </summary>
         public static bool WriteMultilineContent(string filename, string section, string nodename, string strdata)
         {
@@ -200,16 +200,16 @@ namespace NordeRex.CommonBLL
             string nodeheadFormated = "<" + nodename + ">";
             string nodetailFormated = "</" + nodename + ">";
 
-            // An existing block is replaced only when both tags are found and the opening tag
-            // comes first.
-            int nodehead_start_index = filedata.IndexOf(nodeheadFormated);
-            int nodetail_start_index = filedata.IndexOf(nodetailFormated);
+            string sectionFormated = "[" + section + "]";
+            int section_start_index = filedata.IndexOf(sectionFormated);
+
+            // An existing block is replaced only when both tags are found after the section
+            // header and the opening tag comes first.
+            int nodehead_start_index = section_start_index < 0 ? -1 : filedata.IndexOf(nodeheadFormated, section_start_index);
+            int nodetail_start_index = nodehead_start_index < 0 ? -1 : filedata.IndexOf(nodetailFormated, nodehead_start_index);
 
             string head_data = string.Empty;
             string tail_data = string.Empty;
-
-            int section_start_index = -1;
-            string sectionFormated = "[" + section + "]";
 
             // 如果文件中已经存在这个节点
             if (nodehead_start_index > -1 && nodetail_start_index > -1 && nodehead_start_index < nodetail_start_index)
@@ -222,7 +222,6 @@ namespace NordeRex.CommonBLL
             {
                 // A new block is inserted right after the section header, so the section must
                 // already exist.
-                section_start_index = filedata.IndexOf(sectionFormated);
                 if (section_start_index < 0)
                 {
                     return false;

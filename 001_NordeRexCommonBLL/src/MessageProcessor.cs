@@ -88,8 +88,8 @@ namespace NordeRex.CommonBLL
         public static void MSG_E(IWin32Window owner, string msg,string caption)
         {
 
-            // Unlike the information path, this also checks for a handler, so with none registered
-            // the standard box still appears.
+            // This also checks for a handler, so with none registered the standard box still
+            // appears.
             if (m_UseCustomizedForm && DisplayMessageEvent!=null)
             {
                 DialogResult dr = DisplayMessageBox(owner ,eMessageBoxType.Warning,msg, caption);
@@ -112,8 +112,8 @@ namespace NordeRex.CommonBLL
         /// </summary>
         public static void MSG_I(IWin32Window owner, string msg, string caption)
         {
-            // With the flag on and no handler registered, nothing is shown at all.
-            if (m_UseCustomizedForm)
+            // As with errors, the standard box still appears when no handler is registered.
+            if (m_UseCustomizedForm && DisplayMessageEvent!=null)
             {
                 DialogResult dr = DisplayMessageBox(owner,eMessageBoxType.Information, msg, caption);
                 return;

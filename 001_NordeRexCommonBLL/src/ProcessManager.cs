@@ -166,9 +166,16 @@ namespace NordeRex.CommonBLL
                 // bsucceed keeps its value from the previous process when CloseMainWindow throws.
                 if (!bsucceed)
                 {
-                    // Kill throws if the process has already exited or access is denied, which
-                    // ends the loop for the remaining processes.
-                    proc.Kill();
+                    // Kill throws if the process has already exited or access is denied; the
+                    // loop goes on to the remaining processes.
+                    try
+                    {
+                        proc.Kill();
+                    }
+                    catch (Exception ex)
+                    {
+                        Console.WriteLine("Kill error:" + ex.Message);
+                    }
                 }
             }
         }
