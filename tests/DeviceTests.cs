@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO.Ports;
 using System.Linq;
 using System.Reflection;
@@ -205,6 +206,19 @@ namespace Lorledor.Tests
                 Find<CheckBox>(settings, "Cst_LED_Screen").Checked = true;
                 Find<ComboBox>(settings, "cst_port").Text = pair.Port;
                 Button test = Find<Button>(settings, "btnCstTest");
+
+                // A rate that is no number is shown in a box from the worker, and the button comes back.
+                Find<ComboBox>(settings, "cst_rate").Text = "";
+                test.PerformClick();
+                List<string> boxes = new List<string>();
+                for (int wait = 0; boxes.Count == 0 && wait < 100; wait++)
+                {
+                    boxes = CatchBoxes(() => { Thread.Sleep(50); Application.DoEvents(); });
+                }
+                Assert.Contains("FormatException", boxes.Single());
+                Assert.True(test.Enabled);
+
+                Find<ComboBox>(settings, "cst_rate").Text = "2400";
                 test.PerformClick();
                 Assert.False(test.Enabled);
 

@@ -78,12 +78,12 @@ namespace Lorledor.Tests
             Find<ComboBox>(settings, "cst_port").Text = "/dev/ttyS_b";
             Find<ComboBox>(settings, "cst_stopbyte").Text = "2";
             Find<ComboBox>(settings, "cashbox_port").Text = "/dev/ttyS_c";
-            Find<TextBox>(settings, "t_command").Text = "W";
+            Find<TextBox>(settings, "t_command").Text = "W&<1>";
             Assert.Empty(CatchBoxes(() => Find<Button>(settings, "btnSave").PerformClick()));
 
             Assert.True(settings.IsDisposed);
             Dictionary<string, string> saved = LorledorHome.Read();
-            Assert.Equal("VIVA4211|/dev/ttyS_a|19200|8|1|0|" + LorledorHome.DefaultUrl + "|W|1|/dev/ttyS_b|2400|8|2|0|Weigh|1|/dev/ttyS_c",
+            Assert.Equal("VIVA4211|/dev/ttyS_a|19200|8|1|0|" + LorledorHome.DefaultUrl + "|W&<1>|1|/dev/ttyS_b|2400|8|2|0|Weigh|1|/dev/ttyS_c",
                 string.Join("|", new[] { "CbWeigh", "Port", "Rate", "Size", "StopBits", "Parity", "Url", "Command", "IfCstScreen", "CstPort", "CstRate", "CstSize", "CstStopBits", "CstParity", "CbScaleBar", "IfCashBox", "CashBoxPort" }.Select(k => saved[k])));
             Assert.Equal("https://i.cashier.example", saved["HostUrl"]);
             main.Close();
@@ -202,13 +202,14 @@ namespace Lorledor.Tests
             Assert.False(File.Exists(config));
             Find<ComboBox>(settings, "cst_port").Text = "/dev/ttyS_b";
             Find<ComboBox>(settings, "t_rate").Text = "19200";
+            Find<TextBox>(settings, "t_command").Text = "P&<1>";
             Find<Button>(settings, "btnSave").PerformClick();
             Assert.True(settings.IsDisposed);
 
             settings = new lorledor.FormSetting(main);
             CatchBoxes(() => settings.Show());
-            Assert.Equal(new[] { "COM3", "19200", "http://cashier.example/admin/cashier", "/dev/ttyS_b", "2400" },
-                new[] { "t_port", "t_rate", "t_url", "cst_port", "cst_rate" }.Select(n => Find<Control>(settings, n).Text));
+            Assert.Equal(new[] { "COM3", "19200", "http://cashier.example/admin/cashier", "P&<1>", "/dev/ttyS_b", "2400" },
+                new[] { "t_port", "t_rate", "t_url", "t_command", "cst_port", "cst_rate" }.Select(n => Find<Control>(settings, n).Text));
             Assert.True(Find<GroupBox>(settings, "cstSettingBox").Visible);
             settings.Close();
             main.Close();

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.IO.Ports;
 using System.Runtime.Remoting.Messaging;
+using System.Security;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
@@ -161,25 +162,26 @@ namespace lorledor
                 File.Delete(strComfigFile);
 
             StringBuilder setting = new StringBuilder();
-            setting.AppendLine("<?xml version=\"1.0\" encoding=\"ASCII\"?>");
+            setting.AppendLine("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
             setting.AppendLine("<comfig>");
             setting.AppendLine(" <Appsetting>");
-            setting.AppendLine("     <Port>" + t_port.Text + "</Port>");
-            setting.AppendLine("     <Rate>" + t_rate.Text + "</Rate>");
-            setting.AppendLine("     <Size>" + t_bytesize.Text + "</Size>");
-            setting.AppendLine("     <StopBits>" + t_stopbyte.Text + "</StopBits>");
-            setting.AppendLine("     <Parity>" + t_parity.Text + "</Parity>");
-            setting.AppendLine("     <Url>" + t_url.Text + "</Url>");
-            setting.AppendLine("     <Command>" + t_command.Text + "</Command>");
-            // WaitTime and IfLog have no controls on this form. They are written back exactly as
-            // they were loaded, or as their defaults ("1000" and 0) when no file existed.
-            setting.AppendLine("     <WaitTime>" + __waitTime + "</WaitTime>");
+            setting.AppendLine("     <Port>" + SecurityElement.Escape(t_port.Text) + "</Port>");
+            setting.AppendLine("     <Rate>" + SecurityElement.Escape(t_rate.Text) + "</Rate>");
+            setting.AppendLine("     <Size>" + SecurityElement.Escape(t_bytesize.Text) + "</Size>");
+            setting.AppendLine("     <StopBits>" + SecurityElement.Escape(t_stopbyte.Text) + "</StopBits>");
+            setting.AppendLine("     <Parity>" + SecurityElement.Escape(t_parity.Text) + "</Parity>");
+            setting.AppendLine("     <Url>" + SecurityElement.Escape(t_url.Text) + "</Url>");
+            setting.AppendLine("     <Command>" + SecurityElement.Escape(t_command.Text) + "</Command>");
+            // Values are escaped for XML. WaitTime and IfLog have no controls on this form. They
+            // are written back exactly as they were loaded, or as their defaults ("1000" and 0)
+            // when no file existed.
+            setting.AppendLine("     <WaitTime>" + SecurityElement.Escape(__waitTime) + "</WaitTime>");
             setting.AppendLine("     <IfCstScreen>" + (Cst_LED_Screen.Checked ? "1" : "0") + "</IfCstScreen>");
-            setting.AppendLine("     <CstPort>" + cst_port.Text + "</CstPort>");
-            setting.AppendLine("     <CstRate>" + cst_rate.Text + "</CstRate>");
-            setting.AppendLine("     <CstSize>" + cst_bytesize.Text + "</CstSize>");
-            setting.AppendLine("     <CstStopBits>" + cst_stopbyte.Text + "</CstStopBits>");
-            setting.AppendLine("     <CstParity>" + cst_parity.Text + "</CstParity>");
+            setting.AppendLine("     <CstPort>" + SecurityElement.Escape(cst_port.Text) + "</CstPort>");
+            setting.AppendLine("     <CstRate>" + SecurityElement.Escape(cst_rate.Text) + "</CstRate>");
+            setting.AppendLine("     <CstSize>" + SecurityElement.Escape(cst_bytesize.Text) + "</CstSize>");
+            setting.AppendLine("     <CstStopBits>" + SecurityElement.Escape(cst_stopbyte.Text) + "</CstStopBits>");
+            setting.AppendLine("     <CstParity>" + SecurityElement.Escape(cst_parity.Text) + "</CstParity>");
             setting.AppendLine("     <IfLog>" + __ifLog.ToString() + "</IfLog>");
             setting.AppendLine(" </Appsetting>");
             setting.AppendLine("</comfig>");
@@ -200,14 +202,14 @@ namespace lorledor
             // The port is closed first because SerialPort rejects a PortName change while open.
             // Closing an already closed port does nothing.
             serialPortSetting.Close();
-            string strPort = t_port.Text;
-            int iRate = Convert.ToInt32(t_rate.Text);
-            byte bSize = (byte)Convert.ToByte(t_bytesize.Text, 10);
-            byte bStopBits = (byte)Convert.ToByte(t_stopbyte.Text, 10);
-            byte bParity = (byte)Convert.ToByte(t_parity.Text, 10);
 
             try
             {
+                string strPort = t_port.Text;
+                int iRate = Convert.ToInt32(t_rate.Text);
+                byte bSize = (byte)Convert.ToByte(t_bytesize.Text, 10);
+                byte bStopBits = (byte)Convert.ToByte(t_stopbyte.Text, 10);
+                byte bParity = (byte)Convert.ToByte(t_parity.Text, 10);
                 serPortPara(strPort, iRate, bSize, bStopBits, bParity);
                 serialPortSetting.Open();
             }
@@ -259,6 +261,11 @@ namespace lorledor
             // path sets its own encoding.
             serialPortSetting.Encoding = Encoding.GetEncoding("ASCII");
             string retValue = serialPortSetting.ReadExisting();
+            // Nothing read, nothing to show.
+            if (retValue.Length < 1)
+            {
+                return;
+            }
             // Only a '?' after the first character counts. A '?' at position 0 is ignored.
             if (retValue.IndexOf('?') > 0)
             {

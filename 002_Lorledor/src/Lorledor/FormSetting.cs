@@ -7,6 +7,7 @@ using System.IO;
 using System.IO.Ports;
 using System.Linq;
 using System.Runtime.Remoting.Messaging;
+using System.Security;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -301,30 +302,30 @@ namespace Lorledor
                 f.Delete();
             }
             StringBuilder buider = new StringBuilder();
-            buider.AppendLine("<?xml version=\"1.0\" encoding=\"ASCII\"?>");
+            buider.AppendLine("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
             buider.AppendLine("<comfig>");
             buider.AppendLine(" <Appsetting>");
-            // Values are inserted as typed. Url and WaitTime come from the statics filled at load,
+            // Values are escaped for XML. Url and WaitTime come from the statics filled at load,
             // so a save carries them over unchanged. HostUrl is always written with the fixed
             // value.
             buider.AppendLine("     <CbWeigh>" + key + "</CbWeigh>");
-            buider.AppendLine("     <Port>" + this.t_port.Text + "</Port>");
-            buider.AppendLine("     <Rate>" + this.t_rate.Text + "</Rate>");
-            buider.AppendLine("     <Size>" + this.t_bytesize.Text + "</Size>");
-            buider.AppendLine("     <StopBits>" + this.t_stopbyte.Text + "</StopBits>");
-            buider.AppendLine("     <Parity>" + this.t_parity.Text + "</Parity>");
-            buider.AppendLine("     <Url>" + FormSetting.__url + "</Url>");
-            buider.AppendLine("     <Command>" + this.t_command.Text + "</Command>");
-            buider.AppendLine("     <WaitTime>" + FormSetting.__waitTime + "</WaitTime>");
+            buider.AppendLine("     <Port>" + SecurityElement.Escape(this.t_port.Text) + "</Port>");
+            buider.AppendLine("     <Rate>" + SecurityElement.Escape(this.t_rate.Text) + "</Rate>");
+            buider.AppendLine("     <Size>" + SecurityElement.Escape(this.t_bytesize.Text) + "</Size>");
+            buider.AppendLine("     <StopBits>" + SecurityElement.Escape(this.t_stopbyte.Text) + "</StopBits>");
+            buider.AppendLine("     <Parity>" + SecurityElement.Escape(this.t_parity.Text) + "</Parity>");
+            buider.AppendLine("     <Url>" + SecurityElement.Escape(FormSetting.__url) + "</Url>");
+            buider.AppendLine("     <Command>" + SecurityElement.Escape(this.t_command.Text) + "</Command>");
+            buider.AppendLine("     <WaitTime>" + SecurityElement.Escape(FormSetting.__waitTime) + "</WaitTime>");
             buider.AppendLine("     <IfCstScreen>" + (this.Cst_LED_Screen.Checked ? "1" : "0") + "</IfCstScreen>");
-            buider.AppendLine("     <CstPort>" + this.cst_port.Text + "</CstPort>");
-            buider.AppendLine("     <CstRate>" + this.cst_rate.Text + "</CstRate>");
-            buider.AppendLine("     <CstSize>" + this.cst_bytesize.Text + "</CstSize>");
-            buider.AppendLine("     <CstStopBits>" + this.cst_stopbyte.Text + "</CstStopBits>");
-            buider.AppendLine("     <CstParity>" + this.cst_parity.Text + "</CstParity>");
+            buider.AppendLine("     <CstPort>" + SecurityElement.Escape(this.cst_port.Text) + "</CstPort>");
+            buider.AppendLine("     <CstRate>" + SecurityElement.Escape(this.cst_rate.Text) + "</CstRate>");
+            buider.AppendLine("     <CstSize>" + SecurityElement.Escape(this.cst_bytesize.Text) + "</CstSize>");
+            buider.AppendLine("     <CstStopBits>" + SecurityElement.Escape(this.cst_stopbyte.Text) + "</CstStopBits>");
+            buider.AppendLine("     <CstParity>" + SecurityElement.Escape(this.cst_parity.Text) + "</CstParity>");
             buider.AppendLine("     <CbScaleBar>" + scale_value + "</CbScaleBar>");
             buider.AppendLine("     <IfCashBox>" + (this.cashBoxCheck.Checked ? "1" : "0") + "</IfCashBox>");
-            buider.AppendLine("     <CashBoxPort>" + this.cashbox_port.Text + "</CashBoxPort>");
+            buider.AppendLine("     <CashBoxPort>" + SecurityElement.Escape(this.cashbox_port.Text) + "</CashBoxPort>");
             buider.AppendLine("     <IfLog>" + FormSetting.__ifLog.ToString() + "</IfLog>");
             buider.AppendLine("     <HostUrl>https://i.cashier.example</HostUrl>");
             buider.AppendLine(" </Appsetting>");
@@ -379,13 +380,13 @@ namespace Lorledor
             // Any earlier test port is closed first, so reopening with new settings starts from a
             // closed port.
             this.serialPortSetting.Close();
-            string strPort = this.t_port.Text;
-            int iRate = Convert.ToInt32(this.t_rate.Text);
-            byte bSize = Convert.ToByte(this.t_bytesize.Text, 10);
-            byte bStopBits = Convert.ToByte(this.t_stopbyte.Text, 10);
-            byte bParity = Convert.ToByte(this.t_parity.Text, 10);
             try
             {
+                string strPort = this.t_port.Text;
+                int iRate = Convert.ToInt32(this.t_rate.Text);
+                byte bSize = Convert.ToByte(this.t_bytesize.Text, 10);
+                byte bStopBits = Convert.ToByte(this.t_stopbyte.Text, 10);
+                byte bParity = Convert.ToByte(this.t_parity.Text, 10);
                 string key = this.get_sw_key();
                 if (string.Equals(key, "PS1X"))
                 {
@@ -807,7 +808,12 @@ namespace Lorledor
                 FormSetting.__ps1xflag = 0;
             }
             this.serialPortSetting.Close();
-            this.IfShowWeightBox(false);
+            // saveSetting calls this with no test running; the form is narrowed only if it was
+            // widened.
+            if (this.showWeightBox.Visible)
+            {
+                this.IfShowWeightBox(false);
+            }
         }
 
         // Token: 0x06000110 RID: 272 RVA: 0x0000B324 File Offset: 0x00009524
@@ -818,18 +824,13 @@ namespace Lorledor
             // test does not block the form. The button stays disabled until DoAsyncEvent enables
             // it again.
             FormSetting.CstTestAsyncDelegate cstDele = new FormSetting.CstTestAsyncDelegate(this.DoAsyncEvent);
-            cstDele.BeginInvoke(new AsyncCallback(this.CallBack), null);
             this.btnCstTest.Enabled = false;
+            cstDele.BeginInvoke(new AsyncCallback(this.CallBack), null);
         }
 
         // Token: 0x06000111 RID: 273 RVA: 0x0000B364 File Offset: 0x00009564
         private string DoAsyncEvent()
         {
-            string strPort = this.cst_port.Text;
-            int iRate = Convert.ToInt32(this.cst_rate.Text);
-            byte bSize = Convert.ToByte(this.cst_bytesize.Text, 10);
-            byte bStopBits = Convert.ToByte(this.cst_stopbyte.Text, 10);
-            byte bParity = Convert.ToByte(this.cst_parity.Text, 10);
             CustomerDispiayType[] disItems = new CustomerDispiayType[]
             {
                 CustomerDispiayType.Price,
@@ -839,6 +840,12 @@ namespace Lorledor
             };
             try
             {
+                // A blank or non-numeric field is reported through the catch like a port error.
+                string strPort = this.cst_port.Text;
+                int iRate = Convert.ToInt32(this.cst_rate.Text);
+                byte bSize = Convert.ToByte(this.cst_bytesize.Text, 10);
+                byte bStopBits = Convert.ToByte(this.cst_stopbyte.Text, 10);
+                byte bParity = Convert.ToByte(this.cst_parity.Text, 10);
                 this.serPortPara(this.serialPortSettingCS, strPort, iRate, bSize, bStopBits, bParity);
                 // The port stays open after the test; it is closed at the next test and when the
                 // form closes.
@@ -1017,9 +1024,9 @@ namespace Lorledor
                 if (this.weighBox.Visible)
                 {
                     this.weighBox.Visible = false;
-                    this.btnWeightTest.Visible = false;
                     this.flex_move(1, -104);
                 }
+                this.btnWeightTest.Visible = false;
             }
             else if (string.Equals(sw_value, "TOLEDO-FreshWay") || string.Equals(sw_value, "RM5800-AD2000"))
             {
@@ -1031,6 +1038,7 @@ namespace Lorledor
                     this.flex_move(1, -104);
                 }
                 this.btnWeightTest.Visible = true;
+                this.clearShowWeighScreen.Text = "清空显示";
                 if (string.Equals(sw_value, "TOLEDO-FreshWay"))
                 {
                     // For FreshWay the clear button sends a zero command instead; see
