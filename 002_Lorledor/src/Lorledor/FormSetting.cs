@@ -15,10 +15,8 @@ using System.Xml;
 
 namespace Lorledor
 {
-    // Token: 0x02000012 RID: 18
     public class FormSetting : Form
     {
-        // Token: 0x060000FE RID: 254 RVA: 0x00009658 File Offset: 0x00007858
         public FormSetting(FormMain fM)
         {
             this.InitializeComponent();
@@ -34,7 +32,6 @@ namespace Lorledor
             this.cb_scalebars.SelectedIndexChanged -= this.cb_scalebars_Changed;
         }
 
-        // Token: 0x060000FF RID: 255 RVA: 0x000096DC File Offset: 0x000078DC
         private void FormSetting_Load(object sender, EventArgs e)
         {
             // The lists must be bound before SelectedValue is set below, or the value has nothing
@@ -84,7 +81,6 @@ namespace Lorledor
             }
         }
 
-        // Token: 0x06000100 RID: 256 RVA: 0x0000980C File Offset: 0x00007A0C
         private void FormSetting_Closing(object sender, CancelEventArgs e)
         {
             string key = this.get_sw_key();
@@ -104,7 +100,6 @@ namespace Lorledor
             this.__formMain.init_WebBrowser("");
         }
 
-        // Token: 0x06000101 RID: 257 RVA: 0x00009878 File Offset: 0x00007A78
         private bool getPCPort()
         {
             // Returns false when there are no ports and leaves the lists unchanged. Otherwise
@@ -123,7 +118,6 @@ namespace Lorledor
             return true;
         }
 
-        // Token: 0x06000102 RID: 258 RVA: 0x000098E4 File Offset: 0x00007AE4
         private void get_avail_weighs()
         {
             // Key is the value stored in the config and compared throughout the code; Value is
@@ -165,7 +159,6 @@ namespace Lorledor
             this.cb_weighs.DisplayMember = "Value";
         }
 
-        // Token: 0x06000103 RID: 259 RVA: 0x00009CC0 File Offset: 0x00007EC0
         private void get_avail_scalebars()
         {
             this.listItem_scalebar.Add(new KeyValuePair<string, string>("None", "无条码秤"));
@@ -179,7 +172,6 @@ namespace Lorledor
             this.cb_scalebars.DisplayMember = "Value";
         }
 
-        // Token: 0x06000104 RID: 260 RVA: 0x00009DD0 File Offset: 0x00007FD0
         private void serPortSetting(string comfigFile)
         {
             // Fills the controls from comfig/Appsetting. A missing node reads as "".
@@ -224,7 +216,6 @@ namespace Lorledor
             this.cashbox_port.Text = this.getAppsetting(root, "CashBoxPort");
         }
 
-        // Token: 0x06000105 RID: 261 RVA: 0x0000A004 File Offset: 0x00008204
         private string getAppsetting(XmlNode root, string nodeName)
         {
             // The path is relative to root. An absent node gives "" rather than null, so callers
@@ -242,7 +233,6 @@ namespace Lorledor
             return appsetting;
         }
 
-        // Token: 0x06000106 RID: 262 RVA: 0x0000A038 File Offset: 0x00008238
         private void saveSetting(object sender, EventArgs e)
         {
             // The checks run in order and stop at the first failure; nothing is written until all
@@ -336,7 +326,6 @@ namespace Lorledor
             base.Close();
         }
 
-        // Token: 0x06000107 RID: 263 RVA: 0x0000A4E4 File Offset: 0x000086E4
         private string formatShowMessage(string msg)
         {
             // "hh" is the 12-hour clock with no AM/PM marker, so 15:07:09.045 appears as
@@ -344,7 +333,6 @@ namespace Lorledor
             return DateTime.Now.ToString("[hh:mm:ss.fff]   ") + msg + "\r\n";
         }
 
-        // Token: 0x06000108 RID: 264 RVA: 0x0000A518 File Offset: 0x00008718
         private string str2HEX(string strRet)
         {
             // Non-ASCII chars become '?' (3F). {0:X} is not zero-padded and every byte gets a
@@ -359,7 +347,6 @@ namespace Lorledor
             return s;
         }
 
-        // Token: 0x06000109 RID: 265 RVA: 0x0000A584 File Offset: 0x00008784
         private void serPortPara(SerialPort Port, string strPort, int iRate, byte bSize, byte bStopBits, byte bParity)
         {
             // The stop-bit and parity codes from the combos are mapped by enumPortPara. The same
@@ -374,7 +361,6 @@ namespace Lorledor
             Port.Parity = enumPortPara.GetParity(intbStopBits);
         }
 
-        // Token: 0x0600010A RID: 266 RVA: 0x0000A5B8 File Offset: 0x000087B8
         private void weighTest(object sender, EventArgs e)
         {
             // Any earlier test port is closed first, so reopening with new settings starts from a
@@ -422,7 +408,6 @@ namespace Lorledor
             }
         }
 
-        // Token: 0x0600010B RID: 267 RVA: 0x0000A714 File Offset: 0x00008914
         private void SerialPortDataReceive(object sender, SerialDataReceivedEventArgs e)
         {
             // Runs on the SerialPort event thread. Once an error is shown, incoming data is
@@ -449,7 +434,6 @@ namespace Lorledor
             this.ResolveScaleRet(strReturn);
         }
 
-        // Token: 0x0600010C RID: 268 RVA: 0x0000A78C File Offset: 0x0000898C
         private void showError(string first_msg, string strReturn)
         {
             this.showWeightBox.AppendText(this.formatShowMessage(first_msg));
@@ -457,7 +441,6 @@ namespace Lorledor
             this.showWeightBox.AppendText(this.formatShowMessage("[ASCII] " + strReturn));
         }
 
-        // Token: 0x0600010D RID: 269 RVA: 0x0000A7F8 File Offset: 0x000089F8
         private void ResolveScaleRet(string strReturn)
         {
             // Rebuilds scale output that arrives in chunks of any size. Chunks pile up in
@@ -671,7 +654,6 @@ namespace Lorledor
             }
         }
 
-        // Token: 0x0600010E RID: 270 RVA: 0x0000AF60 File Offset: 0x00009160
         private void sendCommand_Click(object sender, EventArgs e)
         {
             string key = this.get_sw_key();
@@ -796,7 +778,6 @@ namespace Lorledor
             }
         }
 
-        // Token: 0x0600010F RID: 271 RVA: 0x0000B2CC File Offset: 0x000094CC
         private void closeWeighTest_Click(object sender, EventArgs e)
         {
             // Also called from saveSetting just before the file is written.
@@ -816,7 +797,6 @@ namespace Lorledor
             }
         }
 
-        // Token: 0x06000110 RID: 272 RVA: 0x0000B324 File Offset: 0x00009524
         private void btnCstTest_Click(object sender, EventArgs e)
         {
             this.serialPortSettingCS.Close();
@@ -828,7 +808,6 @@ namespace Lorledor
             cstDele.BeginInvoke(new AsyncCallback(this.CallBack), null);
         }
 
-        // Token: 0x06000111 RID: 273 RVA: 0x0000B364 File Offset: 0x00009564
         private string DoAsyncEvent()
         {
             CustomerDispiayType[] disItems = new CustomerDispiayType[]
@@ -878,7 +857,6 @@ namespace Lorledor
             return "";
         }
 
-        // Token: 0x06000112 RID: 274 RVA: 0x0000B4BC File Offset: 0x000096BC
         private void CallBack(IAsyncResult iasync)
         {
             AsyncResult res = (AsyncResult)iasync;
@@ -892,7 +870,6 @@ namespace Lorledor
             }
         }
 
-        // Token: 0x06000113 RID: 275 RVA: 0x0000B4F4 File Offset: 0x000096F4
         private void btnOpenMoneyBox_Click(object sender, EventArgs e)
         {
             string key = this.get_sw_key();
@@ -937,7 +914,6 @@ namespace Lorledor
             this.serialPortSettingCashbox.Write(bytes, 0, bytes.Length);
         }
 
-        // Token: 0x06000114 RID: 276 RVA: 0x0000B5CC File Offset: 0x000097CC
         private string get_sw_key()
         {
             string temp;
@@ -955,7 +931,6 @@ namespace Lorledor
             return temp;
         }
 
-        // Token: 0x06000115 RID: 277 RVA: 0x0000B61C File Offset: 0x0000981C
         private string get_scale_key()
         {
             string temp;
@@ -970,7 +945,6 @@ namespace Lorledor
             return temp;
         }
 
-        // Token: 0x06000116 RID: 278 RVA: 0x0000B66C File Offset: 0x0000986C
         private void flex_move(int interface_sort, int height)
         {
             // Shifts every section below the one that changed by height pixels, and grows or
@@ -1003,14 +977,12 @@ namespace Lorledor
             this.showWeightBox.Size = new Size(this.showWeightBox.Size.Width, this.showWeightBox.Size.Height + height);
         }
 
-        // Token: 0x06000117 RID: 279 RVA: 0x0000B944 File Offset: 0x00009B44
         private void cb_weighs_Changed(object sender, EventArgs e)
         {
             string sw_value = this.get_sw_key();
             this.Weigh_Change(sw_value);
         }
 
-        // Token: 0x06000118 RID: 280 RVA: 0x0000B968 File Offset: 0x00009B68
         private void Weigh_Change(string sw_value)
         {
             // This runs on every selection change, so the Visible checks keep the ±104 shift
@@ -1078,14 +1050,12 @@ namespace Lorledor
             }
         }
 
-        // Token: 0x06000119 RID: 281 RVA: 0x0000BBAC File Offset: 0x00009DAC
         private void cb_scalebars_Changed(object sender, EventArgs e)
         {
             string scale_value = this.get_scale_key();
             this.Scalebars_Change(scale_value);
         }
 
-        // Token: 0x0600011A RID: 282 RVA: 0x0000BBD0 File Offset: 0x00009DD0
         private void Scalebars_Change(string scale_key)
         {
             // The hint text is swapped for each mode; the 32-pixel shift happens only when
@@ -1121,13 +1091,11 @@ namespace Lorledor
             }
         }
 
-        // Token: 0x0600011B RID: 283 RVA: 0x0000BC95 File Offset: 0x00009E95
         private void Cst_LED_Screen_CheckedChanged(object sender, EventArgs e)
         {
             this.Cst_Led_Check(this.Cst_LED_Screen.Checked);
         }
 
-        // Token: 0x0600011C RID: 284 RVA: 0x0000BCA8 File Offset: 0x00009EA8
         private void Cst_Led_Check(bool if_check)
         {
             // There is no Visible guard here; this relies on CheckedChanged firing only when the
@@ -1145,13 +1113,11 @@ namespace Lorledor
             this.flex_move(3, -94);
         }
 
-        // Token: 0x0600011D RID: 285 RVA: 0x0000BD06 File Offset: 0x00009F06
         private void moneyBoxCheck_CheckedChanged(object sender, EventArgs e)
         {
             this.cashbox_Check(this.cashBoxCheck.Checked);
         }
 
-        // Token: 0x0600011E RID: 286 RVA: 0x0000BD19 File Offset: 0x00009F19
         private void cashbox_Check(bool if_check)
         {
             // Same pairing as the customer display, using the 41-pixel drawer group.
@@ -1167,7 +1133,6 @@ namespace Lorledor
             this.flex_move(4, -41);
         }
 
-        // Token: 0x0600011F RID: 287 RVA: 0x0000BD78 File Offset: 0x00009F78
         private void IfShowWeightBox(bool if_show)
         {
             // Widens the form and the group by 266 to reveal the log at x=436. Calls must
@@ -1197,7 +1162,6 @@ namespace Lorledor
             this.setBox.Size = new Size(this.setBox.Size.Width - plus_width, this.setBox.Size.Height);
         }
 
-        // Token: 0x06000120 RID: 288 RVA: 0x0000BF14 File Offset: 0x0000A114
         private void clearShowWeighScreen_Click(object sender, EventArgs e)
         {
             string key = this.get_sw_key();
@@ -1217,7 +1181,6 @@ namespace Lorledor
             }
         }
 
-        // Token: 0x06000121 RID: 289 RVA: 0x0000BF6D File Offset: 0x0000A16D
         protected override void Dispose(bool disposing)
         {
             if (disposing && this.components != null)
@@ -1227,7 +1190,6 @@ namespace Lorledor
             base.Dispose(disposing);
         }
 
-        // Token: 0x06000122 RID: 290 RVA: 0x0000BF90 File Offset: 0x0000A190
         private void InitializeComponent()
         {
             this.components = new Container();
@@ -1700,43 +1662,30 @@ namespace Lorledor
             base.ResumeLayout(false);
         }
 
-        // Token: 0x04000162 RID: 354
         private FormMain __formMain;
 
-        // Token: 0x04000163 RID: 355
         private static string strComfigFile = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\lorledor\\comfig.xml";
 
-        // Token: 0x04000164 RID: 356
         private List<KeyValuePair<string, string>> listItem = new List<KeyValuePair<string, string>>();
 
-        // Token: 0x04000165 RID: 357
         private List<KeyValuePair<string, string>> listItem_scalebar = new List<KeyValuePair<string, string>>();
 
-        // Token: 0x04000166 RID: 358
         private Dictionary<string, string> dictItem = new Dictionary<string, string>();
 
-        // Token: 0x04000167 RID: 359
         private Dictionary<string, string> dictItem_scalebar = new Dictionary<string, string>();
 
-        // Token: 0x04000168 RID: 360
         private static string __url = "";
 
-        // Token: 0x04000169 RID: 361
         private static string __waitTime = "200";
 
-        // Token: 0x0400016A RID: 362
         private static int __ifLog = 0;
 
-        // Token: 0x0400016B RID: 363
         private static int __ps1xflag = 0;
 
-        // Token: 0x0400016C RID: 364
         private static string __tempReturn = "";
 
-        // Token: 0x0400016D RID: 365
         private static bool __received_port_ret = false;
 
-        // Token: 0x0400016E RID: 366
         private static string[] pbxScales = new string[]
         {
             "PBX-OS2X",
@@ -1744,158 +1693,106 @@ namespace Lorledor
             "TY-1528"
         };
 
-        // Token: 0x0400016F RID: 367
         private IContainer components;
 
-        // Token: 0x04000170 RID: 368
         private SerialPort serialPortSetting;
 
-        // Token: 0x04000171 RID: 369
         private SerialPort serialPortSettingCS;
 
-        // Token: 0x04000172 RID: 370
         private ComboBox cst_port;
 
-        // Token: 0x04000173 RID: 371
         private ComboBox cst_parity;
 
-        // Token: 0x04000174 RID: 372
         private ComboBox cst_stopbyte;
 
-        // Token: 0x04000175 RID: 373
         private ComboBox cst_rate;
 
-        // Token: 0x04000176 RID: 374
         private ComboBox cst_bytesize;
 
-        // Token: 0x04000177 RID: 375
         private Label label_cstp;
 
-        // Token: 0x04000178 RID: 376
         private Label label_cstr;
 
-        // Token: 0x04000179 RID: 377
         private Label label1_cstbyte;
 
-        // Token: 0x0400017A RID: 378
         private Label label_cststop;
 
-        // Token: 0x0400017B RID: 379
         private Label label_cstparity;
 
-        // Token: 0x0400017C RID: 380
         private GroupBox cstSettingBox;
 
-        // Token: 0x0400017D RID: 381
         private CheckBox Cst_LED_Screen;
 
-        // Token: 0x0400017E RID: 382
         private GroupBox weighBox;
 
-        // Token: 0x0400017F RID: 383
         private ComboBox t_port;
 
-        // Token: 0x04000180 RID: 384
         private ComboBox t_parity;
 
-        // Token: 0x04000181 RID: 385
         private ComboBox t_stopbyte;
 
-        // Token: 0x04000182 RID: 386
         private ComboBox t_rate;
 
-        // Token: 0x04000183 RID: 387
         private ComboBox t_bytesize;
 
-        // Token: 0x04000184 RID: 388
         private TextBox t_command;
 
-        // Token: 0x04000185 RID: 389
         private Label label_command;
 
-        // Token: 0x04000186 RID: 390
         private Label label_port;
 
-        // Token: 0x04000187 RID: 391
         private Label label_rate;
 
-        // Token: 0x04000188 RID: 392
         private Label label_bytesize;
 
-        // Token: 0x04000189 RID: 393
         private Label label_stopbyte;
 
-        // Token: 0x0400018A RID: 394
         private Label label_parity;
 
-        // Token: 0x0400018B RID: 395
         private GroupBox setBox;
 
-        // Token: 0x0400018C RID: 396
         private GroupBox btnBox;
 
-        // Token: 0x0400018D RID: 397
         private Button btnSave;
 
-        // Token: 0x0400018E RID: 398
         private Button btnWeightTest;
 
-        // Token: 0x0400018F RID: 399
         private Button btnCstTest;
 
-        // Token: 0x04000190 RID: 400
         private TextBox showWeightBox;
 
-        // Token: 0x04000191 RID: 401
         private GroupBox showBtnGroup;
 
-        // Token: 0x04000192 RID: 402
         private Button closeWeighTest;
 
-        // Token: 0x04000193 RID: 403
         private Button sendCommand;
 
-        // Token: 0x04000194 RID: 404
         private Button clearShowWeighScreen;
 
-        // Token: 0x04000195 RID: 405
         private Label lab_remark;
 
-        // Token: 0x04000196 RID: 406
         private Label lab_scale;
 
-        // Token: 0x04000197 RID: 407
         private ComboBox cb_weighs;
 
-        // Token: 0x04000198 RID: 408
         private Label lab_weigh;
 
-        // Token: 0x04000199 RID: 409
         private ComboBox cb_scalebars;
 
-        // Token: 0x0400019A RID: 410
         private Label lab_ScaleBar;
 
-        // Token: 0x0400019B RID: 411
         private GroupBox groupBox_cb;
 
-        // Token: 0x0400019C RID: 412
         private Button btnOpenCashBox;
 
-        // Token: 0x0400019D RID: 413
         private ComboBox cashbox_port;
 
-        // Token: 0x0400019E RID: 414
         private Label label_cbp;
 
-        // Token: 0x0400019F RID: 415
         private CheckBox cashBoxCheck;
 
-        // Token: 0x040001A0 RID: 416
         private SerialPort serialPortSettingCashbox;
 
-        // Token: 0x0200002D RID: 45
-        // (Invoke) Token: 0x06000155 RID: 341
         private delegate string CstTestAsyncDelegate();
     }
 }
