@@ -57,7 +57,7 @@ namespace NordeRex.CommonBLL
             public uint dwTime;
         }
         [DllImport("user32.dll", EntryPoint = "GetLastInputInfo")]
-        private static extern bool GetLastInputInfo(ref ProcessManager.LASTINPUTINFO plii);
+        private static extern bool GetLastInputInfo(ref LASTINPUTINFO plii);
 
         #region System Time API
         [DllImport("Kernel32.dll", EntryPoint = "SetSystemTime")]
@@ -190,10 +190,10 @@ namespace NordeRex.CommonBLL
         #region user action 
         public static long GetLastInputSeconds()
         {
-            ProcessManager.LASTINPUTINFO lastinput = default(ProcessManager.LASTINPUTINFO);
+            LASTINPUTINFO lastinput = default(LASTINPUTINFO);
             // The call requires cbSize to hold the struct size (8 bytes) before it runs.
             lastinput.cbSize = Marshal.SizeOf(lastinput);
-            if (!ProcessManager.GetLastInputInfo(ref lastinput))
+            if (!GetLastInputInfo(ref lastinput))
             {
                 // A failed call reports zero idle seconds, the same as fresh input.
                 return 0;
@@ -202,7 +202,7 @@ namespace NordeRex.CommonBLL
             // Both values are millisecond tick counts that wrap after about 49.7 days; the int
             // subtraction keeps the difference right across one wrap. Example: 125000 - 5000 =
             // 120000 ms gives 120 seconds.
-            long num = (long)(Environment.TickCount - (int)lastinput.dwTime);
+            long num = Environment.TickCount - (int)lastinput.dwTime;
             return num / 1000;
         }
         #endregion

@@ -207,9 +207,9 @@ namespace lorledor
             {
                 string strPort = t_port.Text;
                 int iRate = Convert.ToInt32(t_rate.Text);
-                byte bSize = (byte)Convert.ToByte(t_bytesize.Text, 10);
-                byte bStopBits = (byte)Convert.ToByte(t_stopbyte.Text, 10);
-                byte bParity = (byte)Convert.ToByte(t_parity.Text, 10);
+                byte bSize = Convert.ToByte(t_bytesize.Text, 10);
+                byte bStopBits = Convert.ToByte(t_stopbyte.Text, 10);
+                byte bParity = Convert.ToByte(t_parity.Text, 10);
                 serPortPara(strPort, iRate, bSize, bStopBits, bParity);
                 serialPortSetting.Open();
             }
@@ -245,14 +245,11 @@ namespace lorledor
         {
             serialPortSetting.PortName = strPort;
             serialPortSetting.BaudRate = iRate;
-            serialPortSetting.DataBits = (int)bSize;
-            int val = 4;
-            val = (int)bStopBits;
+            serialPortSetting.DataBits = bSize;
             // Stop bits and parity are stored as small integers and mapped to enum values by
             // enumPortPara.
-            this.serialPortSetting.StopBits = enumPortPara.GetStopBits(val);
-            val = (int)bParity;
-            this.serialPortSetting.Parity = enumPortPara.GetParity(val);
+            this.serialPortSetting.StopBits = enumPortPara.GetStopBits(bStopBits);
+            this.serialPortSetting.Parity = enumPortPara.GetParity(bParity);
         }
 
         private void SerialPortDataReceive(object sender, SerialDataReceivedEventArgs e)

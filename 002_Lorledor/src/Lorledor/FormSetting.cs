@@ -341,24 +341,19 @@ namespace Lorledor
             string s = "";
             for (int i = 0; i < bytes.Length; i++)
             {
-                int v = (int)bytes[i];
-                s = s + string.Format("{0:X}", v) + " ";
+                s = s + string.Format("{0:X}", bytes[i]) + " ";
             }
             return s;
         }
 
         private void serPortPara(SerialPort Port, string strPort, int iRate, byte bSize, byte bStopBits, byte bParity)
         {
-            // The stop-bit and parity codes from the combos are mapped by enumPortPara. The same
-            // int carries first the stop bits, then the parity.
-            int intbStopBits = 4;
-            intbStopBits = (int)bStopBits;
+            // The stop-bit and parity codes from the combos are mapped by enumPortPara.
             Port.PortName = strPort;
             Port.BaudRate = iRate;
-            Port.DataBits = (int)bSize;
-            Port.StopBits = enumPortPara.GetStopBits(intbStopBits);
-            intbStopBits = (int)bParity;
-            Port.Parity = enumPortPara.GetParity(intbStopBits);
+            Port.DataBits = bSize;
+            Port.StopBits = enumPortPara.GetStopBits(bStopBits);
+            Port.Parity = enumPortPara.GetParity(bParity);
         }
 
         private void weighTest(object sender, EventArgs e)
@@ -696,9 +691,9 @@ namespace Lorledor
                         this.showWeightBox.AppendText(this.formatShowMessage(str));
                     }
                 }
-                catch (Exception ex2)
+                catch (Exception ex)
                 {
-                    MessageBox.Show("取重出错：" + ex2.Message);
+                    MessageBox.Show("取重出错：" + ex.Message);
                 }
                 return;
             }
@@ -766,9 +761,9 @@ namespace Lorledor
                             break;
                     }
                 }
-                catch (Exception ex3)
+                catch (Exception ex)
                 {
-                    message = "异常" + ex3.Message.ToString();
+                    message = "异常" + ex.Message;
                 }
                 this.showWeightBox.AppendText(this.formatShowMessage(text));
                 if (!string.IsNullOrEmpty(message))
@@ -895,11 +890,7 @@ namespace Lorledor
             // then.
             if (!this.serialPortSettingCashbox.IsOpen)
             {
-                int iRate = Convert.ToInt32("9600");
-                byte bSize = Convert.ToByte("8", 10);
-                byte bStopBits = Convert.ToByte("1", 10);
-                byte bParity = Convert.ToByte("0", 10);
-                this.serPortPara(this.serialPortSettingCashbox, this.cashbox_port.Text, iRate, bSize, bStopBits, bParity);
+                this.serPortPara(this.serialPortSettingCashbox, this.cashbox_port.Text, 9600, 8, 1, 0);
                 this.serialPortSettingCashbox.Open();
             }
             // These bytes are sent to the drawer port unchanged.
