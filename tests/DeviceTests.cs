@@ -12,7 +12,7 @@ using static Lorledor.Tests.UiHelper;
 
 namespace Lorledor.Tests
 {
-    // The settings screens' device jobs, each against its own pty pair standing in for the cable.
+    // The settings screens' device tests, each against its own pty pair standing in for the cable.
     public class DeviceTests
     {
         private readonly FormMain main;

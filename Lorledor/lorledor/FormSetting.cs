@@ -316,7 +316,7 @@ namespace lorledor
         string DoAsyncEvent()
         {
             CustomerDisplay disPlay;
-            CustomerDispiayType[] strings = new CustomerDispiayType[]{ 
+            CustomerDispiayType[] disItems = new CustomerDispiayType[]{ 
                 CustomerDispiayType.Price, 
                 CustomerDispiayType.Total, 
                 CustomerDispiayType.Recive,
@@ -337,7 +337,7 @@ namespace lorledor
                 // shown.
                 for (int i = 0; i < 40; i++)
                 {
-                    disPlay.DispiayType = strings[i % 4];
+                    disPlay.DispiayType = disItems[i % 4];
                     strNum = strNum + (i % 10);
                     if (strNum.Length > 14)
                     {
